@@ -1,0 +1,9 @@
+namespace Actions;
+
+/// <summary>
+/// Optional hook; unlike IActionFaulted it carries no exception.
+/// </summary>
+public interface IActionSucceeded
+{
+    void WhenSucceeded();
+}
