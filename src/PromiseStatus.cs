@@ -5,7 +5,7 @@ namespace Actions;
 /// </summary>
 internal enum PromiseStatus
 {
-    Running,
+    Pending,
     Succeeded,
     Cancelled,
     Faulted

@@ -58,7 +58,7 @@ namespace Actions.Properties
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to d.
+        ///   Looks up a localized string similar to {0} days remaining.
         /// </summary>
         internal static string TimeSpan_Days {
             get {
@@ -67,7 +67,7 @@ namespace Actions.Properties
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to h.
+        ///   Looks up a localized string similar to {0} hours remaining.
         /// </summary>
         internal static string TimeSpan_Hours {
             get {
@@ -76,7 +76,7 @@ namespace Actions.Properties
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to m.
+        ///   Looks up a localized string similar to {0} minutes remaining.
         /// </summary>
         internal static string TimeSpan_Minutes {
             get {
@@ -148,7 +148,7 @@ namespace Actions.Properties
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to {0}d remaining.
+        ///   Looks up a localized string similar to 1 day remaining.
         /// </summary>
         internal static string TimeSpan_OneDay {
             get {
@@ -157,7 +157,7 @@ namespace Actions.Properties
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to {0}d {1}h remaining.
+        ///   Looks up a localized string similar to 1 day {0} hours remaining.
         /// </summary>
         internal static string TimeSpan_OneDayAndHours {
             get {
@@ -166,7 +166,7 @@ namespace Actions.Properties
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to {0}h remaining.
+        ///   Looks up a localized string similar to 1 hour remaining.
         /// </summary>
         internal static string TimeSpan_OneHour {
             get {
@@ -175,7 +175,7 @@ namespace Actions.Properties
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to {0}h {1}m remaining.
+        ///   Looks up a localized string similar to 1 hour {0} minutes remaining.
         /// </summary>
         internal static string TimeSpan_OneHourAndMinutes {
             get {
@@ -184,7 +184,7 @@ namespace Actions.Properties
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to {0}m remaining.
+        ///   Looks up a localized string similar to 1 minute remaining.
         /// </summary>
         internal static string TimeSpan_OneMinute {
             get {
@@ -193,7 +193,7 @@ namespace Actions.Properties
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to {0}m {1}s remaining.
+        ///   Looks up a localized string similar to 1 minute {0} seconds remaining.
         /// </summary>
         internal static string TimeSpan_OneMinuteAndSeconds {
             get {
@@ -202,7 +202,7 @@ namespace Actions.Properties
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to s.
+        ///   Looks up a localized string similar to {0} seconds remaining.
         /// </summary>
         internal static string TimeSpan_Seconds {
             get {
