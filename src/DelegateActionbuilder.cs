@@ -44,12 +44,14 @@ namespace Actions
         }
 
         /// <summary>
-        /// The titleShort parameter is not used here; only WithMessageTitleShort sets the short
-        /// title.
+        /// A given titleShort sets the short title; without one, a short title from
+        /// WithMessageTitleShort stays.
         /// </summary>
         public DelegateActionBuilder WithMessageTitle(string title, string titleShort = null)
         {
             _messageTitle = title;
+            if (titleShort != null)
+                _messageTitleShort = titleShort;
             return this;
         }
 

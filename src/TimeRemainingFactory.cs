@@ -23,9 +23,8 @@ namespace Actions
         {
             if (_startTime != null)
             {
-                // Only the latest running span is kept, so stopping again replaces earlier
-                // accumulated time instead of adding to it.
-                _accumulatedTime = DateTime.UtcNow - _startTime;
+                // The running span is added to the time accumulated before it.
+                _accumulatedTime = (_accumulatedTime ?? TimeSpan.Zero) + (DateTime.UtcNow - _startTime);
                 _startTime = null;
             }
         }
@@ -72,9 +71,8 @@ namespace Actions
                 return;//Don't update remaining too fast. It becomes unreadable.
             _lastRemainingEstimateTimestamp = now;
 
-            // Only the current span is used here, without accumulated time, so after a pause the
-            // estimate restarts from the resume point.
-            long elapsedSecs = (long)(now - _startTime.Value).TotalSeconds;
+            // The elapsed time covers every running span, so a pause doesn't restart the estimate.
+            long elapsedSecs = (long)elapsedTime.TotalSeconds;
 
             // E.g. 20 s elapsed at 0.25 gives 80 s total and 60 s remaining.
             long estimatedTotalSecs = (long)(elapsedSecs / elapsedValue);

@@ -5,7 +5,7 @@ namespace Actions
 {
     /// <summary>
     /// Formats a remaining TimeSpan as localized text. "T" is the long form, "t" the short one, and
-    /// an unknown format falls back to the long form of null, which is null.
+    /// an unknown format falls back to the default format of the value.
     /// </summary>
     public class TimeRemainingFormatter : IFormatProvider, ICustomFormatter
     {
@@ -25,7 +25,7 @@ namespace Actions
             else if (format == "t")
                 return ToShortString(timeRemaining);
             else
-                return ToString(null);
+                return ToString(timeRemaining, _defaultFormat);
         }
 
         /// <summary>

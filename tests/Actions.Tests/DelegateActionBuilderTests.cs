@@ -40,15 +40,16 @@ namespace Actions.Tests
         }
 
         [Fact]
-        public void DelegateAction_WithMinimumDuration_PadsAShortRun()
+        public void DelegateAction_WithShortTitleAndMinimumDuration_ShowsTheShortTitleAndPadsAShortRun()
         {
             ActionsQueue queue = new ActionsQueue(new TestActionUI());
             Stopwatch stopwatch = Stopwatch.StartNew();
 
             IRunningAction running = Wait.ForStart(queue.DelegateAction(ctx => { })
-                .WithMessageTitle("Saving")
+                .WithMessageTitle("Saving settings", "Saving")
                 .WithMinimumDuration(Wait.MinimumTime)
                 .Enqueue());
+            Assert.Equal("Saving", running.Message.TitleShort);
 
             Assert.Equal("succeeded", Wait.ForOutcome(running));
             Assert.True(stopwatch.Elapsed >= Wait.PaddedAtLeast, stopwatch.Elapsed.ToString());

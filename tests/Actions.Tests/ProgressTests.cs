@@ -8,23 +8,27 @@ namespace Actions.Tests
     public class ProgressTests
     {
         [Fact]
-        public void Progress_EstimatesTimeRemainingAfterFiveSecondsOfRunning_RoundedUpToFiveSeconds()
+        public void Progress_EstimatesTimeRemainingFromAllRunningSpans_RoundedUpToFiveSeconds()
         {
             Progress progress = new Progress { MaximumValue = 100 };
             List<string> changed = new List<string>();
             progress.PropertyChanged += (sender, e) => changed.Add(e.PropertyName);
+
             progress.State = ProgressState.Running;
-
-            progress.CurrentValue = 10;
-            Assert.Equal(0.1, progress.ScalarValue);
+            Thread.Sleep(TimeSpan.FromSeconds(3));
+            progress.CurrentValue = 25;
+            Assert.Equal(0.25, progress.ScalarValue);
             Assert.Null(progress.EstimatedTimeRemaining);
-
-            Thread.Sleep(TimeSpan.FromSeconds(5.5));
+            progress.State = ProgressState.Paused;
+            progress.State = ProgressState.Running;
+            Thread.Sleep(TimeSpan.FromSeconds(3));
+            progress.State = ProgressState.Paused;
+            progress.State = ProgressState.Running;
             progress.CurrentValue = 50;
 
-            // 5 s elapsed at one half: 10 s in all, 5 s left.
-            Assert.Equal(TimeSpan.FromSeconds(5), progress.EstimatedTimeRemaining);
-            Assert.Equal(new[] { "State", "CurrentValue", "CurrentValue", "EstimatedTimeRemaining" }, changed);
+            // 6 s elapsed at one half: 12 s in all, 6 s left, rounded up to 10 s.
+            Assert.Equal(TimeSpan.FromSeconds(10), progress.EstimatedTimeRemaining);
+            Assert.Equal("EstimatedTimeRemaining", changed[changed.Count - 1]);
         }
 
         [Fact]

@@ -13,6 +13,7 @@ namespace Actions.Tests
             Assert.Equal("1 hour 30 minutes remaining", TimeRemainingFormatter.ToString(ninetyMinutes));
             Assert.Equal("1 hour 30 minutes remaining", TimeRemainingFormatter.ToString(ninetyMinutes, "T"));
             Assert.Equal("1 hours 30 minutes remaining", TimeRemainingFormatter.ToString(ninetyMinutes, "t"));
+            Assert.Equal("1 hour 30 minutes remaining", TimeRemainingFormatter.ToString(ninetyMinutes, "x"));
             Assert.Null(TimeRemainingFormatter.ToString(null));
             Assert.Equal("1 hours 30 minutes remaining / 1 hour 30 minutes remaining / 42",
                 string.Format(new TimeRemainingFormatter(), "{0:t} / {0} / {1}", ninetyMinutes, 42));
