@@ -58,9 +58,9 @@ namespace Example
         {
             if (e.PropertyName == nameof(IProgress.EstimatedTimeRemaining))
                 Print(name, TimeRemainingFormatter.ToString(progress.EstimatedTimeRemaining));
-            else if (e.PropertyName == nameof(IProgress.CurrentValue))
+            else if (e.PropertyName == nameof(IProgress.ScalarValue))
                 Print(name, string.Format("{0:P0}", progress.ScalarValue));
-            else
+            else if (e.PropertyName != nameof(IProgress.CurrentValue))
                 Print(name, e.PropertyName + ": " + typeof(IProgress).GetProperty(e.PropertyName).GetValue(progress));
         }
 

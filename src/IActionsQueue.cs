@@ -110,15 +110,15 @@ namespace Actions
                         _queuedActions.Remove(future);
                         _runningActions.Add(runningAction);
                     }
-                    // Called after the lists are updated, so WhenStarted callbacks see the action
-                    // in RunningActions.
-                    future.OnStarted(runningAction);
-
                     try
                     {
                         Stopwatch stopwatch = Stopwatch.StartNew();
                         try
                         {
+                            // Called after the lists are updated, so WhenStarted callbacks see the
+                            // action in RunningActions; a callback that throws faults the action.
+                            future.OnStarted(runningAction);
+
                             // Run is synchronous; it executes on the pool thread until it returns
                             // or throws.
                             action.Run(actionContext);
@@ -138,8 +138,8 @@ namespace Actions
                         catch (Exception e)
                         {
                             // Only cancellation of this run's own token counts as cancelled; any
-                            // other exception, including one thrown by WhenSucceeded or a success
-                            // callback, is reported as a fault.
+                            // other exception, including one thrown by a WhenStarted callback,
+                            // WhenSucceeded or a success callback, is reported as a fault.
                             if (e.IsCacnellationFor(cancellationTokenSource.Token))
                             {
                                 if (action is IActionCancelled cancelled)

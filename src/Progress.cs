@@ -35,10 +35,13 @@ namespace Actions
             }
             set
             {
-                // Changing either bound feeds a new fraction to the estimator, which ignores it
-                // unless the state is Running.
+                // Changing either bound changes ScalarValue, which is announced and fed to the
+                // estimator; the estimator ignores it unless the state is Running.
                 if (Set(ref _maximumValue, value))
+                {
+                    OnPropertyChanged(nameof(ScalarValue));
                     _estimatedTimeRemainingHelper.Update(ScalarValue);
+                }
             }
         }
 
@@ -51,7 +54,10 @@ namespace Actions
             set
             {
                 if (Set(ref _currentValue, value))
+                {
+                    OnPropertyChanged(nameof(ScalarValue));
                     _estimatedTimeRemainingHelper.Update(ScalarValue);
+                }
             }
         }
 

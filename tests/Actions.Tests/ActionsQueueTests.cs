@@ -51,6 +51,24 @@ namespace Actions.Tests
         }
 
         [Fact]
+        public void WhenStartedCallbackThatThrows_FaultsAndFinishesTheAction()
+        {
+            ActionsQueue queue = new ActionsQueue(_ui);
+            RecordingAction action = new RecordingAction(ctx => { });
+            TaskCompletionSource<IRunningAction> finished = new TaskCompletionSource<IRunningAction>();
+            queue.ActionQueued += (sender, e) => e.Future
+                .WhenStarted(running => running.Promise.WhenFinished(() => finished.SetResult(running)))
+                .WhenStarted(running => throw new InvalidOperationException("bad callback"));
+
+            queue.Enqueue(action);
+
+            Assert.True(finished.Task.Wait(Wait.Timeout), "the action did not finish");
+            Assert.Equal("faulted: bad callback", Wait.ForOutcome(finished.Task.Result));
+            Assert.Equal(new[] { "WhenFaulted: bad callback", "WhenFinished" }, action.Log);
+            Assert.Empty(queue.RunningActions);
+        }
+
+        [Fact]
         public void Enqueue_WithMinimumTime_PadsAShortRunBeforeSuccess()
         {
             ActionsQueue queue = new ActionsQueue(_ui);

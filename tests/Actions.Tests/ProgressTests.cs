@@ -18,6 +18,7 @@ namespace Actions.Tests
             Thread.Sleep(TimeSpan.FromSeconds(3));
             progress.CurrentValue = 25;
             Assert.Equal(0.25, progress.ScalarValue);
+            Assert.Contains("ScalarValue", changed);
             Assert.Null(progress.EstimatedTimeRemaining);
             progress.State = ProgressState.Paused;
             progress.State = ProgressState.Running;
