@@ -81,7 +81,7 @@ namespace Actions
         /// Returns right away; the action runs on a thread-pool thread. The future is listed as
         /// queued before ActionQueued fires, so handlers can see it in QueuedActions.
         /// </summary>
-        public IFuture Enqueue(IAction action, TimeSpan miniumumExecutionTime)
+        public IFuture Enqueue(IAction action, TimeSpan minimumExecutionTime)
         {
             Future future = new Future();
 
@@ -94,7 +94,7 @@ namespace Actions
             // minimum execution time and returns its new future.
             IFuture ExecuteNext(IAction retryAction)
             {
-                return Enqueue(retryAction, miniumumExecutionTime);
+                return Enqueue(retryAction, minimumExecutionTime);
             }
 
             Task.Run(async () =>
@@ -126,8 +126,8 @@ namespace Actions
                             stopwatch.Stop();
                             // Pads short runs up to the minimum, e.g. a 300 ms run with a 2 s
                             // minimum waits another 1.7 s before success is reported.
-                            if (stopwatch.Elapsed < miniumumExecutionTime)
-                                await Task.Delay(miniumumExecutionTime - stopwatch.Elapsed);
+                            if (stopwatch.Elapsed < minimumExecutionTime)
+                                await Task.Delay(minimumExecutionTime - stopwatch.Elapsed);
 
                             // The action's own hook runs before Promise subscribers are notified.
                             if (action is IActionSucceeded succeeded)
@@ -140,7 +140,7 @@ namespace Actions
                             // Only cancellation of this run's own token counts as cancelled; any
                             // other exception, including one thrown by a WhenStarted callback,
                             // WhenSucceeded or a success callback, is reported as a fault.
-                            if (e.IsCacnellationFor(cancellationTokenSource.Token))
+                            if (e.IsCancellationFor(cancellationTokenSource.Token))
                             {
                                 if (action is IActionCancelled cancelled)
                                     cancelled.WhenCancelled();

@@ -29,5 +29,5 @@ public interface IActionsQueue
     /// </summary>
     IFuture Enqueue(IAction action);
 
-    IFuture Enqueue(IAction action, TimeSpan miniumumExecutionTime);
+    IFuture Enqueue(IAction action, TimeSpan minimumExecutionTime);
 }
