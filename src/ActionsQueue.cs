@@ -92,7 +92,7 @@ namespace Actions
 
             // Retry callback given to RunningAction: it re-enqueues an action with the same
             // minimum execution time and returns its new future.
-            IFuture ExecuteNext(IAction retryAction)
+            IFuture RetryEnqueue(IAction retryAction)
             {
                 return Enqueue(retryAction, minimumExecutionTime);
             }
@@ -102,7 +102,7 @@ namespace Actions
                 using (CancellationTokenSource cancellationTokenSource = new CancellationTokenSource())
                 {
                     ActionContext actionContext = new ActionContext(_actionUI, cancellationTokenSource.Token);
-                    RunningAction runningAction = new RunningAction(action, cancellationTokenSource, ExecuteNext);
+                    RunningAction runningAction = new RunningAction(action, cancellationTokenSource, RetryEnqueue);
                     // Moving from queued to running happens under one lock so a snapshot never
                     // shows the action in both lists or in neither.
                     lock (_lock)
