@@ -8,8 +8,8 @@ namespace Actions
     /// </summary>
     public abstract class ActionBase : IAction
     {
-        protected ActionBase() : this((IEnumerable<object>)new object[0]) { }
-        protected ActionBase(object target) : this((IEnumerable<object>)new object[] { target }) { }
+        protected ActionBase() : this(new object[0]) { }
+        protected ActionBase(object target) : this(new object[] { target }) { }
 
         protected Message Message { get; } = new Message();
         protected Progress Progress { get; } = new Progress();

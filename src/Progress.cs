@@ -18,7 +18,7 @@ namespace Actions
         public Progress()
         {
             _estimatedTimeRemainingHelper = new TimeRemainingFactory();
-            _estimatedTimeRemainingHelper.PropertyChanged += new PropertyChangedEventHandler(EstimatedTimeRemaining_PropertyChanged);
+            _estimatedTimeRemainingHelper.PropertyChanged += EstimatedTimeRemaining_PropertyChanged;
         }
 
         private void EstimatedTimeRemaining_PropertyChanged(object sender, PropertyChangedEventArgs e)
