@@ -120,8 +120,8 @@ namespace Actions
         }
 
         /// <summary>
-        /// Uses the TimeSpan components, so 2 days or more shows days only, and under 2 minutes
-        /// shows seconds only.
+        /// Uses the TimeSpan components, so 2 days or more shows days only, and under a minute shows
+        /// seconds only.
         /// </summary>
         public static string ToLongString(TimeSpan? timeRemaining)
         {
